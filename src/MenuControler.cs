@@ -51,6 +51,13 @@ public class MenuControler : MonoBehaviour {
     {
         for (int i = 0; i < buttonText.Length; i++)
         {
+            GameObject button = new GameObject(buttonText[i]);
+            button.transform.parent = transform;
+            button.transform.position = new Vector3(transform.position.x, buttonPositions[i], transform.position.z);
+            button.AddComponent<SpriteRenderer>();
+            button.AddComponent<TextMesh>();
+            button.AddComponent<AudioSource>();
+            button.AddComponent<ButtonControler>().name = buttonText[i];
         }
     }
 

@@ -97,10 +97,10 @@ public class Movement : MonoBehaviour
     void FixedUpdate()
     {
         this.holdPositionTimeout.Update();
-        // Looked up every physics step; movement runs only while the game is in PLAY.
+        // Looked up every physics step; movement runs only while the game is in Fight.
         GameState gameMechanic = GameObject.Find("_GM")
             .GetComponent<Mechanics>().gameState;
-        if (gameMechanic == GameState.PLAY)
+        if (gameMechanic == GameState.Fight)
         {
             moving = false;
             // Is controlling the character currently allowed?
