@@ -158,7 +158,8 @@ public static class Host
         {
             parts.Add(mechanics.gameState + " floor " + mechanics.currentFloorIdx + (Time.timeScale < 1 ? " paused" : ""));
         }
-        foreach (ActionController ac in UnityEngine.Object.FindObjectsOfType<ActionController>())
+        // A level loaded in the last frame has had no Start yet.
+        foreach (ActionController ac in UnityEngine.Object.FindObjectsOfType<ActionController>().Where(ac => ac.Action != null))
         {
             parts.Add(ac.name + " " + ac.transform.position + " " + ac.Action.GetType().Name + (ac.IsStunned() ? " stunned" : ""));
         }
@@ -198,8 +199,8 @@ public static class Host
         for (int i = 0; i < floors.Length; i++)
         {
             floors[i] = new GameObject("floor" + i);
-            floors[i].transform.position = new Vector3((i - 3) * 12, 0, 0);
-            floors[i].AddComponent<BoxCollider>().size = new Vector3(8, 1, 8);
+            floors[i].transform.position = new Vector3((i - 3) * 30, 0, 0);
+            floors[i].AddComponent<BoxCollider>().size = new Vector3(20, 1, 8);
             floors[i].AddComponent<Renderer>();
             if (i != 3)
             {

@@ -42,6 +42,7 @@ namespace UnityEngine
                 g.components.ForEach(c => c.destroyed = true);
             }
             objects.Clear();
+            Drawn.Clear();
             behaviours.Clear();
             coroutines.Clear();
         }
