@@ -3,7 +3,7 @@ using UnityEngine;
 public static class MathUtils
 {
     /// <summary>
-    /// The angle in degrees from one vector to another, positive when it turns clockwise about the axis.
+    /// The angle in degrees from one vector to another, signed as Quaternion.AngleAxis turns about the axis.
     /// </summary>
     public static float AngleSigned(Vector3 from, Vector3 to, Vector3 axis)
     {

@@ -22,7 +22,7 @@ public class GameTests
     /// <summary>
     /// Runs one input line and returns what the start printed.
     /// </summary>
-    private static string Run(string line)
+    internal static string Run(string line)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
@@ -41,19 +41,19 @@ public class GameTests
     /// <summary>
     /// "Play" after its first level transition, in the fight.
     /// </summary>
-    private static void Fight()
+    internal static void Fight()
     {
         Host.Load("Play");
         Run("121");
         Assert.Equal(GameState.Fight, Mechanics().gameState);
     }
 
-    private static Mechanics Mechanics()
+    internal static Mechanics Mechanics()
     {
         return GameObject.Find("_GM").GetComponent<Mechanics>();
     }
 
-    private static ActionController Player(string name)
+    internal static ActionController Player(string name)
     {
         return GameObject.Find(name).GetComponent<ActionController>();
     }

@@ -6,29 +6,11 @@ using Xunit;
 /// </summary>
 public class RulesTests
 {
+    // The helpers of GameTests serve here too.
     public RulesTests()
     {
         Engine.QuitRequested = false;
         Time.timeScale = 1;
-    }
-
-    private static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Host.Run("1");
-        }
-    }
-
-    private static void Fight()
-    {
-        Host.Load("Play");
-        Host.Run("121");
-    }
-
-    private static Mechanics Mechanics()
-    {
-        return GameObject.Find("_GM").GetComponent<Mechanics>();
     }
 
     [Fact]
@@ -75,53 +57,48 @@ public class RulesTests
     [Fact]
     public void Attack_FromBehindABlockerKills()
     {
-        Fight();
-        Host.Run("40 d");
+        GameTests.Fight();
+        GameTests.Run("40 d");
         Transform p2 = GameObject.Find("P2").transform;
-        Host.Run("1 l f");
+        GameTests.Run("1 l f");
         for (int i = 0; i < 12; i++)
         {
             p2.forward = new Vector3(1, 0, 0);
-            Host.Run("1 l");
+            GameTests.Run("1 l");
         }
-        Assert.Equal(GameState.FightToFightOver, Mechanics().gameState);
-        Assert.Equal(4, Mechanics().currentFloorIdx);
+        Assert.Equal(GameState.FightToFightOver, GameTests.Mechanics().gameState);
+        Assert.Equal(4, GameTests.Mechanics().currentFloorIdx);
     }
 
     [Fact]
     public void Attack_OnAnOpponentInItsAnticipationKills()
     {
-        Fight();
-        Host.Run("40 d");
-        Host.Run("5 f");
-        Host.Run("5 k");
-        Assert.Equal(GameState.FightToFightOver, Mechanics().gameState);
-        Assert.Equal(4, Mechanics().currentFloorIdx);
+        GameTests.Fight();
+        GameTests.Run("40 d");
+        GameTests.Run("5 f");
+        GameTests.Run("5 k");
+        Assert.Equal(GameState.FightToFightOver, GameTests.Mechanics().gameState);
+        Assert.Equal(4, GameTests.Mechanics().currentFloorIdx);
     }
 
     [Fact]
     public void Dash_TwoDashesThrowBothApart()
     {
-        Fight();
-        Host.Run("40 d");
-        Host.Run("5 h j");
-        Assert.False(Player("P1").IsStunned());
+        GameTests.Fight();
+        GameTests.Run("40 d");
+        GameTests.Run("5 h j");
+        Assert.False(GameTests.Player("P1").IsStunned());
         Assert.True(GameObject.Find("P2").transform.position.x - GameObject.Find("P1").transform.position.x > 2);
-        Assert.Equal(GameState.Fight, Mechanics().gameState);
+        Assert.Equal(GameState.Fight, GameTests.Mechanics().gameState);
     }
 
     [Fact]
     public void Mechanics_ASecondDeathInTheSameFightIsIgnored()
     {
-        Fight();
-        Player("P2").Die();
-        Player("P1").Die();
-        Player("P2").Die();
-        Assert.Equal(4, Mechanics().currentFloorIdx);
-    }
-
-    private static ActionController Player(string name)
-    {
-        return GameObject.Find(name).GetComponent<ActionController>();
+        GameTests.Fight();
+        GameTests.Player("P2").Die();
+        GameTests.Player("P1").Die();
+        GameTests.Player("P2").Die();
+        Assert.Equal(4, GameTests.Mechanics().currentFloorIdx);
     }
 }

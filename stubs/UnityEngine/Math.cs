@@ -118,7 +118,7 @@ namespace UnityEngine
             return Math.Abs(f);
         }
 
-        public static float Clamp(float value, float min, float max)
+        internal static float Clamp(float value, float min, float max)
         {
             return value < min ? min : value > max ? max : value;
         }
@@ -209,7 +209,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool Contains(Vector2 point)
+        internal bool Contains(Vector2 point)
         {
             return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
