@@ -186,7 +186,7 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text)
         {
-            Engine.Drawn.Add(contentColor.Equals(Color.white) ? text : text + " " + contentColor);
+            Engine.Drawn.Add(text + " " + contentColor);
         }
 
         public static void DrawTexture(Rect position, Texture image)
