@@ -24,15 +24,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Clones a GameObject with fresh components of the same types; other objects are returned as they are.
+        /// Clones a GameObject (the only kind the game instantiates) with fresh components of the same types.
         /// </summary>
         public static Object Instantiate(Object original)
         {
-            GameObject source = original as GameObject;
-            if (source == null)
-            {
-                return original;
-            }
+            GameObject source = (GameObject)original;
             GameObject copy = new GameObject(source.name + "(Clone)");
             copy.transform.position = source.transform.position;
             foreach (Component c in source.components.Where(c => !(c is Transform)))
@@ -67,7 +63,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
         {
