@@ -191,8 +191,8 @@ public class Attack : MonoBehaviour, IAction, IActionVisitor
 
 
     /// <summary>
-    /// Every call sweeps the sphere cast again and pushes every rigidbody it meets, so one DoAttack
-    /// pushes the same bodies once per level object plus once for the opponent.
+    /// The sphere cast pushes the rigidbodies it meets only in the check of the opponent, which
+    /// DoAttack makes once, so a swing pushes each body once.
     /// </summary>
     public bool CheckHit(GameObject gameObject)
     {
@@ -201,7 +201,7 @@ public class Attack : MonoBehaviour, IAction, IActionVisitor
         {
             Rigidbody rigidBody = hit.rigidbody;
 
-            if (rigidBody)
+            if (rigidBody && gameObject == this.ac.OpponentActionController.gameObject)
             {
                 hit.rigidbody.AddForce(this.transform.forward * this.rigidBodyForce);
             }

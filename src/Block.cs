@@ -84,7 +84,7 @@ public class Block : MonoBehaviour, IAction
     IEnumerator Fade()
     {
         float opacity = 1.0f;
-        while (opacity > 0.0f)
+        while (opacity >= 0.0f)
         {
             // Once opacity drops below 0.1 it snaps to 0, so the loop's final frame sets the
             // shield fully clear.
@@ -95,8 +95,9 @@ public class Block : MonoBehaviour, IAction
 
             blockCyl.renderer.material.color = c;
             yield return null;
-            // Zero maxBlockDuration would divide by zero here.
-            opacity -= Time.deltaTime / maxBlockDuration;
+            // Zero maxBlockDuration would divide by zero here. A step past zero stops at zero for
+            // the final frame; after that frame the loop ends.
+            opacity = opacity > 0.0f ? System.Math.Max(opacity - Time.deltaTime / maxBlockDuration, 0.0f) : -1.0f;
         }
     }
 }

@@ -78,7 +78,7 @@ public class Movement : MonoBehaviour
 
     private bool IsMoving()
     {
-        return ac.PlayerInput.moveAxis != Vector3.zero;
+        return ac.PlayerInput.moveAxis.magnitude > 0.2;
     }
 
     void OnLevelStart()
