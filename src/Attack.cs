@@ -194,21 +194,21 @@ public class Attack : MonoBehaviour, IAction, IActionVisitor
     /// The sphere cast pushes the rigidbodies it meets only in the check of the opponent, which
     /// DoAttack makes once, so a swing pushes each body once.
     /// </summary>
-    public bool CheckHit(GameObject gameObject)
+    public bool CheckHit(GameObject target)
     {
         RaycastHit[] rayCastHits = Physics.SphereCastAll(transform.position, this.spherCastRadius, transform.forward, this.spherCastRange);
         foreach (RaycastHit hit in rayCastHits)
         {
             Rigidbody rigidBody = hit.rigidbody;
 
-            if (rigidBody && gameObject == this.ac.OpponentActionController.gameObject)
+            if (rigidBody && target == this.ac.OpponentActionController.gameObject)
             {
                 hit.rigidbody.AddForce(this.transform.forward * this.rigidBodyForce);
             }
         }
 
-        CapsuleCollider collider = gameObject.GetComponent<CapsuleCollider>();
-        Vector3 dirToOpp = gameObject.transform.position - this.transform.position;
+        CapsuleCollider collider = target.GetComponent<CapsuleCollider>();
+        Vector3 dirToOpp = target.transform.position - this.transform.position;
         float angle = Vector3.Angle(transform.forward, dirToOpp);
 
         bool isHit = false;

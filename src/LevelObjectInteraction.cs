@@ -12,10 +12,10 @@ public class LevelObjectInteraction : MonoBehaviour
     /// <summary>
     /// Expects the object to have a rigidbody; the impulse follows the player's facing direction.
     /// </summary>
-    public void AttackedLevelObject(GameObject gameObject)
+    public void AttackedLevelObject(GameObject levelObject)
     {
         var force = this.transform.forward * this.attackImpulse;
-        gameObject.rigidbody.AddForce(force, ForceMode.Impulse);
+        levelObject.rigidbody.AddForce(force, ForceMode.Impulse);
     }
 
     public void OnControllerColliderHit(ControllerColliderHit hit)
