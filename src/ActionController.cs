@@ -35,7 +35,7 @@ public class ActionController : MonoBehaviour
         this.stunTimeout.Update();
         if (this.stunTimeout.TimedOutNow())
         {
-            this.colorManager.toggleNotStunned();
+            this.colorManager.setNotStunned();
         }
 
         if (this.pushTimeout.IsRunning())
@@ -77,11 +77,11 @@ public class ActionController : MonoBehaviour
         this.stunTimeout.Start(seconds);
         if (tag == "P1")
         {
-            this.colorManager.P1ToggleStunned();
+            this.colorManager.P1SetStunned();
         }
         else
         {
-            this.colorManager.P2ToggleStunned();
+            this.colorManager.P2SetStunned();
         }
     }
 
@@ -142,6 +142,6 @@ public class ActionController : MonoBehaviour
         this.Idle();
         this.StopPush();
         this.stunTimeout.Abort();
-        this.colorManager.toggleNotStunned();
+        this.colorManager.setNotStunned();
     }
 }

@@ -104,18 +104,18 @@ public class ColorManager : MonoBehaviour
 		}
 	}
 
-	public void P1ToggleStunned() {
+	public void P1SetStunned() {
 		setStunned ("P1");
 	}
 
-	public void P2ToggleStunned() {
+	public void P2SetStunned() {
 		setStunned ("P2");
 	}
 
 	/// <summary>
 	/// Restores the stored colours, undoing any stunned tint.
 	/// </summary>
-	public void toggleNotStunned() {
+	public void setNotStunned() {
 		setColorForMaterials (p1Materials, lastColorP1);
 		setColorForMaterials (p2Materials, lastColorP2);
 	}
