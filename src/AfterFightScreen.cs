@@ -59,7 +59,7 @@ public class AfterFightScreen : MonoBehaviour {
 
 				// A negative top offset lifts the centred label above the middle so it sits over
 				// the prompt drawn lower down.
-				int bB = -50;
+				int messageTop = -50;
 
 				mainLabelStyle.alignment = TextAnchor.MiddleCenter;
 				mainLabelStyle.fontSize = Player_Won_Font_Size;
@@ -68,8 +68,8 @@ public class AfterFightScreen : MonoBehaviour {
 				Color oldContentColor = GUI.contentColor;
 				GUI.contentColor = winnerColor;
 
-				Rect r2 = new Rect(0, bB, Screen.width, Screen.height-bB);
-				GUI.Label(r2, guiMessage);
+				Rect messageRect = new Rect(0, messageTop, Screen.width, Screen.height-messageTop);
+				GUI.Label(messageRect, guiMessage);
 
 				GUI.contentColor = oldContentColor;
 			}
@@ -77,7 +77,7 @@ public class AfterFightScreen : MonoBehaviour {
 			//flash "press start button or space to continue"
 			if (guiExtra != null && gameState != GameState.FightToFightOver)
 			{
-				int bB2 = 50;
+				int promptTop = 50;
 
 				GUIStyle mainLabelStyle = GUI.skin.GetStyle("label");
 
@@ -85,8 +85,8 @@ public class AfterFightScreen : MonoBehaviour {
 				mainLabelStyle.fontSize = Press_Button_Font_Size;
 				mainLabelStyle.richText = false;
 
-				Rect r2 = new Rect(0, bB2, Screen.width, Screen.height-bB2);
-				GUI.Label(r2, guiExtra);
+				Rect promptRect = new Rect(0, promptTop, Screen.width, Screen.height-promptTop);
+				GUI.Label(promptRect, guiExtra);
 			}
 		}
 
@@ -108,30 +108,29 @@ public class AfterFightScreen : MonoBehaviour {
 	/// </summary>
 	void OnPlayerDeath(GameObject deadPlayer)
 	{
-		GameObject mechanicsObject = GameObject.Find ("_GM");
-		Mechanics mechanics = mechanicsObject.GetComponent<Mechanics> ();
+		Mechanics mechanics = GameObject.Find ("_GM").GetComponent<Mechanics> ();
 
 		if (mechanics.currentFloorIdx != -1 && mechanics.currentFloorIdx != mechanics.floors.Length) {
 			guiMessage = "{0} player has won!";
 
 			ColorManager cm = GetComponent<ColorManager>();
 
-			string cn;
+			string winnerSide;
 
 			// Any player not named "P1" counts as the left player's loss, so the right player wins
 			// only when P1 dies.
 			if (deadPlayer.name == "P1") {
-				cn = "Right";
+				winnerSide = "Right";
 				winnerColor = cm.p2Color;
 				loserColor = cm.p1Color;
 			}
 			else {
-				cn = "Left";
+				winnerSide = "Left";
 				winnerColor = cm.p1Color;
 				loserColor = cm.p2Color;
 			}
 
-			guiMessage = string.Format(guiMessage, cn);
+			guiMessage = string.Format(guiMessage, winnerSide);
 
 
 			guiExtra = "Press start button or space to continue…";
