@@ -327,9 +327,8 @@ public class Attack : MonoBehaviour, IAction, IActionVisitor
 
     public void Activated()
     {
-        ActionController ac = GetComponent<ActionController>();
         // Aligns facing before the swing, so the hit cone and trail use the corrected direction.
-        ac.CorrectDirection();
+        this.ac.CorrectDirection();
 
         // Restart weapon trail
         trail.SetActive(true);

@@ -35,10 +35,8 @@ public class Dash : MonoBehaviour, IAction, IActionVisitor
     void Start()
     {
         ownActionController = GetComponent<ActionController>();
-        string tag = this.tag;
-
         // P1 -> 1, P2 -> 2
-        playerID = tag[1] - '0';
+        playerID = this.tag[1] - '0';
 
         // P1 -> P2, P2 -> P1
         string opponentTag = playerID == 1 ? "P2" : "P1";
@@ -65,8 +63,7 @@ public class Dash : MonoBehaviour, IAction, IActionVisitor
 
 	public void Activated()
 	{
-		ActionController ac = GetComponent<ActionController>();
-		ac.CorrectDirection();
+		this.ownActionController.CorrectDirection();
 
 		Vector3 dashDirection = transform.TransformDirection(Vector3.forward);
 		this.dashTimeout.Start(this.dashDuration);

@@ -50,10 +50,8 @@ public class Movement : MonoBehaviour
 
     void Start()
     {
-        string tag = this.tag;
-
         // P1 -> 1, P2 -> 2
-        playerID = tag[1] - '0';
+        playerID = this.tag[1] - '0';
 
         this.gravityVelocity = this.gravityMin;
         this.ac = GetComponent<ActionController>();
@@ -98,9 +96,9 @@ public class Movement : MonoBehaviour
     {
         this.holdPositionTimeout.Update();
         // Looked up every physics step; movement runs only while the game is in Fight.
-        GameState gameMechanic = GameObject.Find("_GM")
+        GameState gameState = GameObject.Find("_GM")
             .GetComponent<Mechanics>().gameState;
-        if (gameMechanic == GameState.Fight)
+        if (gameState == GameState.Fight)
         {
             moving = false;
             // Is controlling the character currently allowed?
@@ -163,12 +161,10 @@ public class Movement : MonoBehaviour
         {
             float dampingVal = SelectDamping();
 
-            Vector3 up = Vector3.up;
-
             // Turns by a fraction of the remaining signed angle each step, so rotation slows as it
             // approaches the target.
-            float m = dampingVal * Time.deltaTime * MathUtils.AngleSigned(transform.forward, finalLookDir, up);
-            Quaternion q = Quaternion.AngleAxis(m, up);
+            float turnAngle = dampingVal * Time.deltaTime * MathUtils.AngleSigned(transform.forward, finalLookDir, Vector3.up);
+            Quaternion q = Quaternion.AngleAxis(turnAngle, Vector3.up);
 
             transform.forward = q * transform.forward;
         }

@@ -28,7 +28,7 @@ public class menuGUI : MonoBehaviour {
 		GUI.skin = customSkin;
 		
 		// The returned rect is stored back so the window keeps any moved position.
-		windowRect = GUI.Window(0, windowRect, DoMyWindow, Application.loadedLevelName.ToString());
+		windowRect = GUI.Window(0, windowRect, DoMyWindow, Application.loadedLevelName);
 	}
 	
 	// Make the contents of the window
