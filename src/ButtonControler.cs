@@ -90,7 +90,7 @@ public class ButtonControler : MonoBehaviour {
 		myRenderer.sprite = Resources.Load("menu_banner2", typeof(Sprite)) as Sprite;
 
 		text.color = activeColor;
-		gameObject.GetComponent<AudioSource>().audio.Play();
+		gameObject.GetComponent<AudioSource>().Play();
 		active = true;
 	}
 

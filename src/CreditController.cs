@@ -86,7 +86,7 @@ public class CreditController : MonoBehaviour {
 	public void activate(){
 		myRenderer.sprite = Resources.Load("credits2", typeof(Sprite)) as Sprite;
 		
-		gameObject.GetComponent<AudioSource>().audio.Play();
+		gameObject.GetComponent<AudioSource>().Play();
 		active = true;
 	}
 	

@@ -181,7 +181,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public string tag { get { return gameObject.tag; } }
 
