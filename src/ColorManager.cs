@@ -93,8 +93,8 @@ public class ColorManager : MonoBehaviour
 
 		// Blood objects keep their own colour while stunned.
 		IEnumerable<Material> materials = GameObject.FindGameObjectWithTag (playerTag).GetComponentsInChildren<Renderer> ()
-			.Where (g => g.tag == colorTag && g.name != "blood" && g.name != "bloodExplosion")
-			.Select (g => g.renderer.material);
+			.Where (r => r.tag == colorTag && r.name != "blood" && r.name != "bloodExplosion")
+			.Select (r => r.material);
 
 		foreach (var material in materials) {
 			Color newColor = stunnedColor;
